@@ -649,8 +649,8 @@ namespace GoogleGMailAgent
                             bPrimary = true;
                             if (reader["uAddress"].ToString() != "")
                             {
-                                PostalAddress nAddress1 = new PostalAddress();
-                                nAddress1.Value = reader["uAddress"].ToString();
+                                StructuredPostalAddress nAddress1 = new StructuredPostalAddress();
+                                nAddress1.FormattedAddress = reader["uAddress"].ToString();
                                 nAddress1.Primary = bPrimary;
                                 nAddress1.Rel = ContactsRelationships.IsWork;
                                 contact.PostalAddresses.Add(nAddress1);
@@ -658,8 +658,8 @@ namespace GoogleGMailAgent
                             }
                             if (reader["uPersonalStreet"].ToString() != "")
                             {
-                                PostalAddress nAddress2 = new PostalAddress();
-                                nAddress2.Value = reader["uPersonalStreet"].ToString();
+                                StructuredPostalAddress nAddress2 = new StructuredPostalAddress();
+                                nAddress2.FormattedAddress = reader["uPersonalStreet"].ToString();
                                 nAddress2.Primary = bPrimary;
                                 nAddress2.Rel = ContactsRelationships.IsHome;
                                 contact.PostalAddresses.Add(nAddress2);
@@ -843,8 +843,8 @@ namespace GoogleGMailAgent
                     bPrimary = true;
                     if (reader["uAddress"].ToString() != "")
                     {
-                        PostalAddress nAddress1 = new PostalAddress();
-                        nAddress1.Value = reader["uAddress"].ToString();
+                        StructuredPostalAddress nAddress1 = new StructuredPostalAddress();
+                        nAddress1.FormattedAddress = reader["uAddress"].ToString();
                         nAddress1.Primary = bPrimary;
                         nAddress1.Rel = ContactsRelationships.IsWork;
                         newContact.PostalAddresses.Add(nAddress1);
@@ -852,8 +852,8 @@ namespace GoogleGMailAgent
                     }
                     if (reader["uPersonalStreet"].ToString() != "")
                     {
-                        PostalAddress nAddress2 = new PostalAddress();
-                        nAddress2.Value = reader["uPersonalStreet"].ToString();
+                        StructuredPostalAddress nAddress2 = new StructuredPostalAddress();
+                        nAddress2.FormattedAddress = reader["uPersonalStreet"].ToString();
                         nAddress2.Primary = bPrimary;
                         nAddress2.Rel = ContactsRelationships.IsHome;
                         newContact.PostalAddresses.Add(nAddress2);

@@ -111,19 +111,19 @@ namespace GoogleGMailAgent
         {
             string strRet = "";
             string strValue;
-            foreach (PostalAddress postAdr in contact.PostalAddresses)
+            foreach (StructuredPostalAddress postAdr in contact.PostalAddresses)
             {
                 if (postAdr.Rel != null)
                 {
                     strValue = postAdr.Rel.Substring(postAdr.Rel.IndexOf('#') + 1);
                     if (strValue == strType)
                     {
-                        strRet += postAdr.Value + ";";
+                        strRet += postAdr.FormattedAddress + ";";
                     }
                 }
                 else if (postAdr.Label != null && postAdr.Label == strType)
                 {
-                    strRet += postAdr.Value + ";";
+                    strRet += postAdr.FormattedAddress + ";";
                 }
             }
 
