@@ -1152,6 +1152,7 @@ namespace GoogleGMailAgent
             // IsLogin is set before trying and cleared on any exception, so it stays true only if
             // every step below succeeded.
             IsLogin = true;
+            strUsername = txtBxUsername.Text;
             try
             {
                 notifyIconMain.ShowBalloonTip(3000, Application.ProductName, txtBxUsername.Text + " 正在登陆 Gmail ...", ToolTipIcon.Info);
