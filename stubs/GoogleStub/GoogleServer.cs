@@ -57,7 +57,7 @@ namespace GoogleStub
                 if (data.Element(name) == null) data.Add(new XElement(name));
             }
             // Entries written by hand need no id, updated or etag: they get them here.
-            foreach (string kind in new[] { "contacts", "groups" })
+            foreach (string kind in new[] { "groups", "contacts" })
             {
                 foreach (XElement entry in data.Element(kind).Elements().Where(e => e.Element(Atom + "id") == null))
                 {
