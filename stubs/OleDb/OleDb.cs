@@ -62,7 +62,6 @@ namespace System.Data.OleDb
     public class OleDbParameter
     {
         internal string Name;
-        internal OleDbType Type;
         public object Value { get; set; }
     }
 
@@ -72,7 +71,7 @@ namespace System.Data.OleDb
 
         public OleDbParameter Add(string name, OleDbType type)
         {
-            OleDbParameter parameter = new OleDbParameter { Name = name, Type = type };
+            OleDbParameter parameter = new OleDbParameter { Name = name };
             Items.Add(parameter);
             return parameter;
         }
