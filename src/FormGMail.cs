@@ -1106,6 +1106,7 @@ namespace GoogleGMailAgent
             {
                 MessageBox.Show("数据库文件连接错误！请重新安装本程序。", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Application.ExitThread();
+                return;
             }
 
             //面板显示

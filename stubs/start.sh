@@ -17,4 +17,4 @@ if ! (exec 3<>/dev/tcp/127.0.0.1/8642) 2>/dev/null; then
 fi
 cp "$top/stubs/GoogleGMailAgent.exe.config" "$stub/GoogleStub.exe" "$out/"
 cd "$out"
-PATH="$top/stubs:$PATH" MONO_IOMAP=all exec mono GoogleGMailAgent.exe "$@"
+PATH="$top/stubs:$PATH" exec mono GoogleGMailAgent.exe "$@"
