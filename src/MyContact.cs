@@ -141,9 +141,9 @@ namespace GoogleGMailAgent
 
             foreach (IMAddress imAddr in contact.IMs)
             {
-                // Protocol is read without a null check and is the only thing matched here; IM
-                // labels and Rel are ignored.
-                strValue = imAddr.Protocol.Substring(imAddr.Protocol.IndexOf('#') + 1);
+                // Protocol is the only thing matched here; IM labels and Rel are ignored, and an
+                // IM with only a label matches no type.
+                strValue = (imAddr.Protocol ?? "").Substring((imAddr.Protocol ?? "").IndexOf('#') + 1);
                 if (strValue == strType)
                 {
                     strRet += imAddr.Address + ";";

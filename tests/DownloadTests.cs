@@ -26,6 +26,7 @@ namespace GoogleGMailAgent.Tests
                 new XElement(Gd + "structuredPostalAddress", new XAttribute("rel", "http://schemas.google.com/g/2005#home"),
                     new XElement(Gd + "formattedAddress", "武当山")),
                 new XElement(Gd + "im", new XAttribute("protocol", "QQ"), new XAttribute("address", "10001")),
+                new XElement(Gd + "im", new XAttribute("label", "飞信"), new XAttribute("address", "20002")),
                 Agent.Member("2"));
         }
 
