@@ -517,7 +517,7 @@ namespace GoogleGMailAgent
             listBoxLogs.Items.Add("同步分组完成。");
             listBoxLogs.Items.Add("正在同步联系人...");
             // Fetched once per run and used only for new contacts that have no local groups.
-            string DefaultContactGroup = CreateFriendsDefaultContactGroup().Id;
+            string DefaultContactGroup = CreateFriendsDefaultContactGroup()?.Id ?? "";
             List<string> listGoogleContactIDs = new List<string>();
             int currNum = 0;
             // Inner joins on Sex, GroupsRoot and GroupsSub mean a row whose uSex or group IDs have
@@ -554,7 +554,7 @@ namespace GoogleGMailAgent
                     try
                     {
                         //读取 GoogleContact
-                        entry = cr.Retrieve<Google.Contacts.Contact>(new Uri("https://www.google.com/m8/feeds/contacts/" + txtBxUsername.Text + "/full/" + GID));
+                        entry = cr.Retrieve<Google.Contacts.Contact>(new Uri("https://www.google.com/m8/feeds/contacts/" + strUsername + "/full/" + GID));
                     }
                     catch
                     {
@@ -884,7 +884,7 @@ namespace GoogleGMailAgent
 
                     List<Google.Contacts.Group> gglist = GetGoogleContactGroups(Convert.ToInt32(reader["uID"]));
                     // A contact with no local groups joins the default group from
-                    // CreateFriendsDefaultContactGroup, when that group has an ID.
+                    // CreateFriendsDefaultContactGroup, when that group was found or created.
                     if (gglist.Count > 0)
                     {
                         for (int z = 0; z < gglist.Count; z++)
@@ -1222,7 +1222,7 @@ namespace GoogleGMailAgent
                 newCG.Title = "飞翔通讯录";
                 try
                 {
-                    Google.Contacts.Group nCG = cr.Insert(new Uri("https://www.google.com/m8/feeds/groups/" + txtBxUsername.Text + "/full"), newCG);
+                    Google.Contacts.Group nCG = cr.Insert(new Uri("https://www.google.com/m8/feeds/groups/" + strUsername + "/full"), newCG);
                     DefaultContactGroup = nCG;
                 }
                 catch

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using Xunit;
 
@@ -73,6 +74,8 @@ namespace GoogleGMailAgent.Tests
             Book("令狐冲");
             using (var form = Agent.SignIn())
             {
+                // The runs go to the signed-in account, whatever the account box holds later.
+                Agent.Get<TextBox>(form, "txtBxUsername").Text = "";
                 Agent.Upload(form);
                 Assert.Contains("检查 令狐冲 ，不需要更新。", Agent.Upload(form));
 
