@@ -1850,6 +1850,7 @@ namespace GoogleGMailAgent
                     }
                 }
             }
+            reader.Close();
             return flag;
         }
         #region AddGoogleContactPhoto
@@ -1896,6 +1897,7 @@ namespace GoogleGMailAgent
                         bs = new byte[image_length];
                         imgStream.Read(bs, 0, image_length);
                     }
+                    imgStream.Close();
                 }
             }
             catch (Google.GData.Client.GDataNotModifiedException)
@@ -1927,6 +1929,7 @@ namespace GoogleGMailAgent
                         mbs.AddRange(newbyte);
                     }
                 } while (byteread > 0);
+                response.Close();
                 bs = mbs.ToArray();
             }
             if (bs != null)
