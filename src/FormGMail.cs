@@ -37,7 +37,8 @@ namespace GoogleGMailAgent
         private ContactsRequest cr;
         private bool IsLogin;
         /// <summary>
-        /// 1 for /GmailToFriends, 2 for /FriendsToGmail, 0 when neither switch was given.
+        /// A SyncDirection value: sdGmailToFriends for /GmailToFriends, sdFriendsToGmail for
+        /// /FriendsToGmail, sdNone when neither switch was given.
         /// </summary>
         private int syncDirection;
         private bool IsAutoSync;
@@ -1048,12 +1049,12 @@ namespace GoogleGMailAgent
                 }
                 else if (strArg == "/GmailToFriends")
                 {
-                    syncDirection = 1;
+                    syncDirection = SyncDirection.sdGmailToFriends;
                     rdBtnGmailToFriends.Checked = true;
                 }
                 else if (strArg == "/FriendsToGmail")
                 {
-                    syncDirection = 2;
+                    syncDirection = SyncDirection.sdFriendsToGmail;
                     rdBtnFriendsToGmail.Checked = true;
                 }
                 else if (strArg == "/SyncDeleteDown")
@@ -1110,7 +1111,7 @@ namespace GoogleGMailAgent
             }
 
             //面板显示
-            if (strUsername != "" && strPassword != "" && syncDirection > 0 && IsAutoSync)
+            if (strUsername != "" && strPassword != "" && syncDirection > SyncDirection.sdNone && IsAutoSync)
             {
                 // Unattended mode needs a user name, password, direction and /AutoSync. The window
                 // is hidden, the sync log written, and tmrMain then closes the form.
