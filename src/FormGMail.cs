@@ -422,7 +422,7 @@ namespace GoogleGMailAgent
                 currNum++;
                 // Integer percentage: 7 of 30 contacts gives 700 / 30 = 23%. An empty feed never
                 // reaches this line.
-                string curPer = Convert.ToInt32((100 * currNum) / feed.TotalResults) + "%";
+                string curPer = (100 * currNum) / feed.TotalResults + "%";
                 notifyIconMain.ShowBalloonTip(100, Application.ProductName, "正在从 Gmail 同步到 飞翔通讯录，请稍后(" + curPer + ")...", ToolTipIcon.Info);
                 // The whole sync runs on the UI thread. DoEvents lets the form repaint and lets
                 // tmrSync tick between contacts.
@@ -967,7 +967,7 @@ namespace GoogleGMailAgent
                 listBoxLogs.Update();
                 currNum++;
                 // Same integer rounding as the download: 1 of 3 rows shows 33%.
-                string curPer = Convert.ToInt32((100 * currNum) / FriendsCount) + "%";
+                string curPer = (100 * currNum) / FriendsCount + "%";
                 notifyIconMain.ShowBalloonTip(100, Application.ProductName, "正在从 飞翔通讯录 同步到 Gmail，请稍后(" + curPer + ")...", ToolTipIcon.Info);
                 Application.DoEvents();
             }
